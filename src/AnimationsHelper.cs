@@ -91,7 +91,7 @@ namespace zalsafen
         {
             // rc is the element's current rectangle relative to its parent. It is read before the
             // storyboard is built, so the offset uses the position at call time.
-            var rc = elm.GetRcToParent();
+            var rc = UtilAPI.GetRcToParent(elm);
 
             Duration druation = new Duration(TimeSpan.FromMilliseconds(interval));
             DoubleAnimation frameW1 = new DoubleAnimation() { Duration = druation };
@@ -123,7 +123,7 @@ namespace zalsafen
         {
             // The margin is reset before the offsets are applied, so xBy and yBy are measured
             // without the old margin.
-            elm.ResetMargin();
+            UtilAPI.ResetMargin(elm);
 
             Duration druation = new Duration(TimeSpan.FromMilliseconds(interval));
             DoubleAnimation frameW1 = new DoubleAnimation() { Duration = druation };
@@ -347,17 +347,4 @@ namespace zalsafen
         }
 
     }
-
-    #region 辅助类
-
-    /// <summary>
-    /// One element and its relative X and Y offsets, in pixels, for MakeSbByList.
-    /// </summary>
-    public class AnimateUnit
-    {
-        public FrameworkElement item;
-        public double xBy;
-        public double yBy;
-    }
-    #endregion
 }

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Threading;
 
-using System.Runtime.InteropServices.Automation;
 using System.Windows.Browser;
 
 

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
-using System.Windows.Media.Effects;
 using System.Runtime.Serialization.Json;
-using System.Windows.Resources;
 using System.Windows.Threading;
 
 namespace zalsafen

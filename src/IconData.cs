@@ -1,7 +1,5 @@
 namespace zalsafen {
-    using System.Windows.Controls.Primitives;
     using System.Windows.Controls;
-    using System.Windows.Media.Effects;
     using System.Windows.Media.Animation;
     using System.Windows;
     using System.Windows.Media.Imaging;

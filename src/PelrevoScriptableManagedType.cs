@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Browser;
 
@@ -96,7 +95,7 @@ namespace zalsafen
                 list.Add(btn);
                 // Desktop items go through the desktop manager's AddNewItems. Every other app type
                 // is added through the app manager's AddDragonItem.
-                if (btn.BindAppInfo.appType == AppType.Desktop)
+                if (btn.BindAppInfo.appType == AppType.WindowsApp)
                 {
                     MainPage.pageMgrDesktop.AddNewItems(list, false);
                 }
@@ -149,7 +148,7 @@ namespace zalsafen
                 // cmd3 is the numeric AppType and cmd2 identifies the item. A non-numeric cmd3
                 // throws.
                 AppType appType = (AppType)Convert.ToInt32(cmd3);
-                if (appType == AppType.Desktop)
+                if (appType == AppType.WindowsApp)
                 {
                     MainPage.pageMgrDesktop.RemoveItem(cmd2);
                 }

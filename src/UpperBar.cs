@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using System.Windows.Printing;
 
-using System.Windows.Resources;
 using System.Windows.Browser;
 
 namespace zalsafen

@@ -84,8 +84,9 @@ namespace Silverlight
             Dispatcher.Advance(millisecs);
         }
 
-        /// <summary>A line per visible element under RootVisual: its type, its text or image
-        /// source, its place on the root and its size.</summary>
+        /// <summary>A line per visible element under RootVisual (collapsed or fully transparent
+        /// ones and their children are left out): its type, its text or image source, its place on
+        /// the root and its size.</summary>
         public static string DescribeScreen()
         {
             StringBuilder text = new StringBuilder();
@@ -96,7 +97,7 @@ namespace Silverlight
 
         private static void Describe(UIElement element, int depth, StringBuilder text)
         {
-            if (element.Visibility != Visibility.Visible)
+            if (element.Visibility != Visibility.Visible || element.Opacity == 0)
                 return;
             FrameworkElement fe = (FrameworkElement)element;
             Point origin = Places.Origin(element);
