@@ -18,8 +18,13 @@ namespace zalsafen
     {
         #region 成员变量
         private const string defaultPaper = "/zalsafen;component/wallpaper_default.png";
+        // Width of the bands at the left and right edges of the page strip where a dragged button
+        // crosses to the page before or after.
+        private const double crossBandWidth = 40;
 
         private RotateButton btnRotate;
+        // The step of the drag in progress, compared with the next one.
+        private AnimateArg argLast;
 
         public static MainPage MainWnd { get; set; }
         public static PageManager pageMgrDesktop;
@@ -233,22 +238,174 @@ namespace zalsafen
         #region 按钮事件
         public void InitItemEvent(ButtonItem item)
         {
+            item.ItemLButtonDown += new EventHandler<ItemEvent>(Item_LButtonDown);
             item.ItemLButtonUp += new EventHandler<ItemEvent>(Item_LButtonUp);
+            item.ItemMouseMove += new EventHandler<ItemEvent>(Item_MouseMove);
+            item.ItemRemove += new EventHandler<ItemEvent>(Item_Remove);
         }
 
         /// <summary>
-        /// A click asks the host to run the app, and the buttons fly out; a release that ends a
-        /// swipe of the page strip, or comes while the buttons fly, is no click.
+        /// A press starts afresh: no step of an earlier drag is compared with the next.
+        /// </summary>
+        void Item_LButtonDown(object sender, ItemEvent e)
+        {
+            this.argLast = null;
+        }
+
+        /// <summary>
+        /// In edit mode a release ends the drag: the button settles in its slot (one left on
+        /// LayoutRoot joins the shown page first). Otherwise a click asks the host to run the app,
+        /// and the buttons fly out; a release that ends a swipe of the page strip, or comes while
+        /// the buttons fly, is no click.
         /// </summary>
         void Item_LButtonUp(object sender, ItemEvent e)
         {
-            if (AnimationsHelper.IsShakingItems || !UiPageManager.IsInNormalState || State != MainState.Idle)
+            ButtonItem item = e.BindItem;
+            if (AnimationsHelper.IsShakingItems)
+            {
+                if (item.ItemType == ListItemType.Other)
+                {
+                    UiPageManager.CurrentPageItems.AddDraingItem(item);
+                }
+                (item.Parent as BaseCanvas).RestoreItem(item.ItemIndex);
+                this.argLast = null;
+                return;
+            }
+            if (!UiPageManager.IsInNormalState || State != MainState.Idle)
             {
                 return;
             }
-            UtilAPI.SendCommandToMfc2("RunApp", UtilAPI.GetCommandString(e.BindItem));
+            UtilAPI.SendCommandToMfc2("RunApp", UtilAPI.GetCommandString(item));
             UiPageManager.CurrentPageItems.FlyOut();
             UiBottomBar.FlyOut();
+        }
+
+        /// <summary>
+        /// One step of a drag in edit mode. Where the button's centre lies (page strip, its edge
+        /// bands, bottom bar) and where the button is give the step; a step equal to the one before
+        /// does nothing.
+        /// </summary>
+        void Item_MouseMove(object sender, ItemEvent e)
+        {
+            ButtonItem item = e.BindItem;
+            ItemsPage page = item.Parent as ItemsPage;
+            BottomTaskbar bar = UiBottomBar;
+            AnimateArea area = this.GetAnimateArea();
+            Rect rc = UtilAPI.GetRcToMainPage(item);
+            Point pt = new Point(rc.X + rc.Width / 2, rc.Y + rc.Height / 2);
+
+            AnimateArg arg = new AnimateArg();
+            arg.itemDraging = item;
+            if (item.ItemType == ListItemType.PageItem)
+            {
+                arg.panelIn = page;
+                if (area.areaBottom.Contains(pt))
+                {
+                    arg.resortType = ResortType.PageToBottomBar;
+                    arg.panelIn = bar;
+                }
+                else if (area.areaCrossPre.Contains(pt))
+                {
+                    arg.resortType = ResortType.CrossPageToPre;
+                }
+                else if (area.areaCrossNext.Contains(pt))
+                {
+                    arg.resortType = ResortType.CrossPageToNext;
+                }
+                else if (area.areaPage.Contains(pt))
+                {
+                    arg.resortType = ResortType.InPage;
+                    arg.dropItemIndex = page.GetCellIndex(item);
+                }
+            }
+            else if (item.ItemType == ListItemType.BottomItem)
+            {
+                arg.panelIn = bar;
+                if (area.areaBottom.Contains(pt))
+                {
+                    arg.resortType = ResortType.InBottomBar;
+                    arg.dropItemIndex = bar.GetCellIndex(item);
+                }
+                else if (area.areaPage.Contains(pt))
+                {
+                    arg.resortType = ResortType.BottomBarToPage;
+                    arg.panelIn = UiPageManager.CurrentPageItems;
+                }
+            }
+            if (arg.IsEqual(this.argLast))
+            {
+                return;
+            }
+            this.argLast = arg;
+
+            switch (arg.resortType)
+            {
+                case ResortType.InPage:
+                    page.ResortItems(item.ItemIndex, arg.dropItemIndex);
+                    break;
+                case ResortType.InBottomBar:
+                    bar.ResortItems(item.ItemIndex, arg.dropItemIndex);
+                    break;
+                case ResortType.PageToBottomBar:
+                    // AddDraingItem needs room in the bar.
+                    if (!bar.IsFull())
+                    {
+                        page.RemoveDragingItem(item);
+                        bar.AddDraingItem(item);
+                    }
+                    break;
+                case ResortType.BottomBarToPage:
+                    bar.RemoveDragingItem(item);
+                    UiPageManager.CurrentPageItems.AddDraingItem(item);
+                    break;
+                case ResortType.CrossPageToPre:
+                case ResortType.CrossPageToNext:
+                    int toPage = UiPageManager.CurrentPageIndex + (arg.resortType == ResortType.CrossPageToNext ? 1 : -1);
+                    if (toPage >= 0 && toPage < UiPageManager.PageCount)
+                    {
+                        page.RemoveDragingItem(item);
+                        UiPageManager.SwitchToPage(toPage);
+                        UiPageManager.CurrentPageItems.AddDraingItem(item);
+                    }
+                    break;
+            }
+            // A full page hands its last button on, which can add a page.
+            this.SyncCounterAndPages();
+        }
+
+        /// <summary>
+        /// The areas of the shown mode on LayoutRoot: the page strip with a band at each edge, and
+        /// all below the strip for the bottom bar, whose buttons rise out of the bar.
+        /// </summary>
+        private AnimateArea GetAnimateArea()
+        {
+            Rect rcPage = UtilAPI.GetRcToMainPage(UiPageManager);
+            AnimateArea area = new AnimateArea();
+            area.areaPage = rcPage;
+            area.areaCrossPre = new Rect(rcPage.X, rcPage.Y, crossBandWidth, rcPage.Height);
+            area.areaCrossNext = new Rect(rcPage.X + rcPage.Width - crossBandWidth, rcPage.Y, crossBandWidth, rcPage.Height);
+            area.areaBottom = new Rect(rcPage.X, rcPage.Y + rcPage.Height, rcPage.Width, this.Height - rcPage.Y - rcPage.Height);
+            return area;
+        }
+
+        /// <summary>
+        /// The close badge: the button leaves its page or bar, and the host is told.
+        /// </summary>
+        void Item_Remove(object sender, ItemEvent e)
+        {
+            ButtonItem item = e.BindItem;
+            // The badge kept the capture for this handler.
+            item.ImageClose.ReleaseMouseCapture();
+            if (item.ItemType == ListItemType.PageItem)
+            {
+                (item.Parent as ItemsPage).RemoveItem(item.ItemIndex);
+            }
+            else if (item.ItemType == ListItemType.BottomItem)
+            {
+                (item.Parent as BottomTaskbar).RemoveItem(item.ItemIndex);
+            }
+            UtilAPI.SendCommandToMfc3("RemoveItem", item.AppFolder, Convert.ToInt32(item.BindAppInfo.appType).ToString());
+            this.SyncCounterAndPages();
         }
         #endregion
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -81,6 +82,29 @@ namespace zalsafen.Tests
         public string LongPress(ButtonItem item)
         {
             return Run("down " + At(item), "wait 1000", "up " + At(item));
+        }
+
+        /// <summary>
+        /// A long press on the button, then a drag of its centre through the points (x, y, x, y, …)
+        /// in steps of a few pixels, and the release at the last one.
+        /// </summary>
+        public string Drag(ButtonItem item, params double[] path)
+        {
+            Rect rc = UtilAPI.GetRcToMainPage(item);
+            double x = rc.X + rc.Width / 2, y = rc.Y + rc.Height / 2;
+            List<string> lines = new List<string> { "down " + At(item), "wait 1000" };
+            for (int p = 0; p < path.Length; p += 2)
+            {
+                int steps = (int)Math.Ceiling(Math.Max(Math.Abs(path[p] - x), Math.Abs(path[p + 1] - y)) / 8) + 1;
+                for (int i = 1; i <= steps; i++)
+                {
+                    lines.Add(string.Format(CultureInfo.InvariantCulture, "move {0} {1}", x + (path[p] - x) * i / steps, y + (path[p + 1] - y) * i / steps));
+                }
+                x = path[p];
+                y = path[p + 1];
+            }
+            lines.Add(string.Format(CultureInfo.InvariantCulture, "up {0} {1}", x, y));
+            return Run(lines.ToArray());
         }
 
         /// <summary>Each mode's pages and bottom bar, as titles: "a b | c ; bar: d e".</summary>
