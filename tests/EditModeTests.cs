@@ -136,7 +136,7 @@ namespace zalsafen.Tests
         [Fact]
         public void LeavingEditModeSavesTheNewLayoutWhichANewStartShows()
         {
-            string desktop;
+            string desktop, saved;
             using (Session session = new Session().Loaded())
             {
                 session.Drag(Session.Button("Notepad"), 1004, 44.5);
@@ -146,9 +146,9 @@ namespace zalsafen.Tests
                 Assert.Contains("SaveSettings", output);
                 desktop = Session.Layout(MainPage.pageMgrDesktop);
                 Assert.Equal("Calculator Paint Calendar Explorer Mail | Music Photos Games Notepad Browser ; bar: Settings Help", desktop);
-                File.Copy(Path.Combine(session.Folder, "settings.xml"), Path.Combine(Path.GetTempPath(), "zalsafen-saved.xml"), true);
+                saved = session.Settings;
             }
-            using (Session session = new Session(folder => File.Copy(Path.Combine(Path.GetTempPath(), "zalsafen-saved.xml"), Path.Combine(folder, "settings.xml"), true)))
+            using (Session session = new Session(folder => File.WriteAllText(Path.Combine(folder, "settings.xml"), saved)))
             {
                 Assert.Equal(desktop, Session.Layout(MainPage.pageMgrDesktop));
                 Assert.Equal(1, MainPage.UiPageManager.CurrentPageIndex);
