@@ -20,6 +20,7 @@ namespace zalsafen.Tests
     public sealed class Session : IDisposable
     {
         private readonly StringWriter output = new StringWriter();
+        private readonly PageHost host;
 
         public Session(Action<string> prepare = null, string ieSize = "1024.768")
         {
@@ -38,12 +39,11 @@ namespace zalsafen.Tests
             // A plug-in started earlier in this process may have left edit mode on.
             AnimationsHelper.IsShakingItems = false;
             AnimationsHelper.ShakingItems = null;
-            Host = new PageHost(Folder, ieSize, output);
-            Host.Start();
+            host = new PageHost(Folder, ieSize, output);
+            host.Start();
         }
 
         public string Folder { get; }
-        public PageHost Host { get; }
         public string Settings { get { return File.ReadAllText(Path.Combine(Folder, "settings.xml")); } }
 
         /// <summary>Runs the lines and returns what the host printed for them.</summary>
@@ -52,7 +52,7 @@ namespace zalsafen.Tests
             int start = output.GetStringBuilder().Length;
             foreach (string line in lines)
             {
-                Host.Execute(line);
+                host.Execute(line);
             }
             return output.ToString().Substring(start);
         }

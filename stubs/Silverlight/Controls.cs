@@ -53,13 +53,6 @@ namespace System.Windows.Controls
             return items.IndexOf(element);
         }
 
-        public void Clear()
-        {
-            foreach (UIElement element in items)
-                element.parent = null;
-            items.Clear();
-        }
-
         public IEnumerator<UIElement> GetEnumerator()
         {
             return items.GetEnumerator();
