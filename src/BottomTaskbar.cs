@@ -353,7 +353,7 @@ namespace zalsafen
             au.xBy = this.GetXBy(itemIndex, itemIndex);
             au.yBy = this.GetYBy(itemIndex, itemIndex);
             AUList.Add(au);
-            Storyboard sbFlyin = AnimationsHelper.MakeSbByList(AUList, 300, 0, AnimationsHelper.BackEaseItems);
+            Storyboard sbFlyin = AnimationsHelper.MakeSbByList(AUList, dru, 0, AnimationsHelper.BackEaseItems);
             sbFlyin.Begin();
         }
         public void DoFly(double druMilliSecs = 1000, double beginTime = 0)

@@ -78,7 +78,7 @@ namespace zalsafen
 
             _textPersent = new TextBlock();
             _textPersent.Text = "0%";
-            _textPersent.TextAlignment = TextAlignment.Left;
+            _textPersent.TextAlignment = TextAlignment.Center;
             _textPersent.Width = this.Width;
             _textPersent.FontFamily = new FontFamily("Ms Shell Dlg");
 
@@ -92,7 +92,7 @@ namespace zalsafen
 
             _textPrompt = new TextBlock();
             _textPrompt.Text = "Loading...";
-            _textPrompt.TextAlignment = TextAlignment.Left;
+            _textPrompt.TextAlignment = TextAlignment.Center;
             // The prompt is seven widths wide and shifted three widths to the left, which centres
             // the wider text under the ring.
             _textPrompt.Width = this.Width*7;

@@ -308,7 +308,7 @@ namespace zalsafen
             Texture texture = new Texture(header.Width, height);
 			
 			if (extraBytes != 0)
-				extraBytes = bpp - extraBytes;
+				extraBytes = 4 - extraBytes;
 			
 			for (int i = 0; i < height; i++)
 			{

@@ -123,10 +123,9 @@ namespace zalsafen
             double yBegin = padTop;
             double xBegin = padLeft;
 
-            // With a single row or column this divides by zero and the spacing becomes infinite or
-            // NaN; the outer-cell sizes then follow that value.
-            double yLineSpace = (cyUse - this.RowCount * PelrevoSettings.ListItemHeight) / (this.RowCount - 1);
-            double xItemSpace = (cxUse - this.ColCount * PelrevoSettings.ListItemWidth) / (this.ColCount - 1);
+            // A single row or column has no gap to share out: its spacing is what is left, 0.
+            double yLineSpace = (cyUse - this.RowCount * PelrevoSettings.ListItemHeight) / Math.Max(1, this.RowCount - 1);
+            double xItemSpace = (cxUse - this.ColCount * PelrevoSettings.ListItemWidth) / Math.Max(1, this.ColCount - 1);
 
             double cyCell = 0;
             double cxCell = 0;
@@ -215,8 +214,8 @@ namespace zalsafen
 
             // Must agree with the spacing in RefreshCells, otherwise item positions and cell
             // targets used by animations drift apart.
-            double cyRowSpace = (cyUse - this.RowCount * PelrevoSettings.ListItemHeight) / (this.RowCount - 1);
-            double cxColSpace = (cxUse - this.ColCount * PelrevoSettings.ListItemWidth) / (this.ColCount - 1);
+            double cyRowSpace = (cyUse - this.RowCount * PelrevoSettings.ListItemHeight) / Math.Max(1, this.RowCount - 1);
+            double cxColSpace = (cxUse - this.ColCount * PelrevoSettings.ListItemWidth) / Math.Max(1, this.ColCount - 1);
 
             for (int row = 0; row < this.RowCount; row++)
             {
@@ -358,8 +357,8 @@ namespace zalsafen
             this.ListItems.RemoveAt(dragingIndex);
             this.ListItems.Insert(toIndex, itemDraging);
 
-            // sbResort stays non-null while this animation runs and is cleared on completion, so
-            // PageStoryboard can tell whether a resort is in progress.
+            // sbResort stays non-null while this animation runs and is cleared when the latest one
+            // completes, so PageStoryboard can tell whether a resort is in progress.
             this.sbResort = AnimationsHelper.MakeSbByList(listUnit, 500, 0, AnimationsHelper.BackEaseItems);
             sbResort.Begin();
             sbResort.Completed += new EventHandler(sbResort_Completed); 
@@ -367,7 +366,8 @@ namespace zalsafen
 
         void sbResort_Completed(object sender, EventArgs e)
         {
-            sbResort = null;
+            if (sender == sbResort)
+                sbResort = null;
         }
 
         /// <summary>
@@ -794,8 +794,7 @@ namespace zalsafen
                         foreach (ButtonItem itemI in ListItems)
                         {
                             // With checkExist, an existing item with the same app path is replaced
-                            // and the new item takes its slot; iStartZIndex still advances, so
-                            // later new items skip one index.
+                            // and the new item takes its slot.
                             if (string.Compare(itemI.BindAppInfo.appPath, item.BindAppInfo.appPath, StringComparison.CurrentCultureIgnoreCase) == 0)
                             {
                                 int iRawRemoved = itemI.ItemIndex;
@@ -812,7 +811,9 @@ namespace zalsafen
                     ListItems.Insert(item.ItemIndex, item); 
                     this.Children.Add(item);
                     MainPage.MainWnd.InitItemEvent(item);
-                    iStartZIndex++; 
+                    // The next new item goes after the last one, whether this one was appended or
+                    // took a replaced item's slot.
+                    iStartZIndex = ListItems.Count; 
                 }
 
                 //下动画

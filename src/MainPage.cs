@@ -575,7 +575,7 @@ namespace zalsafen
             writer.WriteStartElement("Pages");
             foreach (ItemsPage page in mgr.PageContainer.Children)
             {
-                // LoadSettings takes every Page to hold a button.
+                // An empty page is not kept.
                 if (page.IsEmpty())
                 {
                     continue;

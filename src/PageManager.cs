@@ -338,9 +338,9 @@ namespace zalsafen
         {
             double currentLeft = (double)stackPanelFather.GetValue(Canvas.LeftProperty);
             double leftAbs = Math.Abs(currentLeft);
-            // The index is truncated, so a strip resting between pages counts as the page on the
-            // left. This assumes Left is already snapped to a page boundary.
-            this.CurrentPageIndex = (int)(leftAbs / this.PageWidth);
+            // The index is rounded, so a strip that stops a fraction short of a page boundary
+            // counts as that page. This assumes Left is already snapped to a page boundary.
+            this.CurrentPageIndex = (int)Math.Round(leftAbs / this.PageWidth);
         }
 
         void PageManager_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -565,7 +565,7 @@ namespace zalsafen
 
             bool needUpdate = false;
             BasePage page;
-            foreach (UIElement element in MainPage.UiPageManager.PageContainer.Children)
+            foreach (UIElement element in this.PageContainer.Children)
             {
                 page = element as BasePage;
                 foreach (ButtonItem dbgItem in (page as ItemsPage).ListItems)
@@ -573,15 +573,15 @@ namespace zalsafen
                     if (String.Compare(dbgItem.BindAppInfo.appPath, item.BindAppInfo.appPath, StringComparison.CurrentCultureIgnoreCase) == 0)
                     {
                         needUpdate = true;
-                        // A matching shortcut on a page only brings that page into view. The item
-                        // is still added below.
+                        // A matching shortcut brings its page into view, where the page's
+                        // AddDragonItem below puts the item in its place.
                         SwitchToPage(page.PageIndex);
                         break;
                     }
-                    if (needUpdate)
-                    {
-                        break;
-                    }
+                }
+                if (needUpdate)
+                {
+                    break;
                 }
             }
 
@@ -595,7 +595,7 @@ namespace zalsafen
             {
                 {
                     lastPageIndex = this.CurrentPageItems.PageIndex + 1;
-                    if (lastPageIndex > MainPage.UiPageManager.PageContainer.Children.Count - 1)
+                    if (lastPageIndex > this.PageContainer.Children.Count - 1)
                     {
                         this.AddEmptyPageToTail();
                     }
@@ -608,8 +608,8 @@ namespace zalsafen
         }
 
         /// <summary>
-        /// When checkExist is set, finding the first item already in the bottom bar updates it and
-        /// ends the whole call.
+        /// When checkExist is set, an item already in the bottom bar updates it there and is not
+        /// added to a page; the call ends when every item was in the bar.
         /// </summary>
         public void AddNewItems(List<ButtonItem> itemList, bool checkExist = false)
         {
@@ -620,7 +620,8 @@ namespace zalsafen
                     if (this.BindBottomBar.UpdateItem(itemList[i]))
                     {
                         itemList.RemoveAt(i);
-                        return;
+                        if (itemList.Count == 0)
+                            return;
                     }
                 }
             }
@@ -696,7 +697,7 @@ namespace zalsafen
             this.AddTailPage(emptyPage);
             emptyPage.RefreshCells();
 
-            MainPage.UiPageCounter.AddTail();
+            this.BindCounter.AddTail();
             return emptyPage;
         }
 
@@ -791,9 +792,14 @@ namespace zalsafen
         /// </summary>
         void sbFlipPage_Completed(object sender, EventArgs e)
         {
+            // The storyboard would hold its end value over the SetValue calls of a later drag or
+            // resize, so it is stopped and the strip keeps that value as its own.
+            double left = (double)stackPanelFather.GetValue(Canvas.LeftProperty);
+            sbFlipPage.Stop();
+            stackPanelFather.SetValue(Canvas.LeftProperty, left);
             this.IsInMoving = false;
             this.RefreshCurrentPageIndex();
-            MainPage.UiPageCounter.CurrentIndex = this.CurrentPageIndex;
+            this.BindCounter.CurrentIndex = this.CurrentPageIndex;
         }
 
         #endregion

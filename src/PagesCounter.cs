@@ -81,10 +81,11 @@ namespace zalsafen
                 // Left offset of the centered row, e.g. Width 100 and row 40 gives 30.
                 double dx = (Width - stackContainer.Width) / 2;
                 double dy = 5;
-                // The current dot's hit span starts 5 past its left edge. With dx 30 and cell
-                // width 10 at index 2, clicks under 55 go back and clicks over 60 go forward.
-                double xcur1 = dx + curIndex * pw + dy;
-                double xcur2 = dx + (curIndex + 1) * pw;
+                // The current dot's hit span starts 5 past its left edge; each earlier dot takes
+                // its width and a gap. With dx 30, cell width 10 and gap 3 at index 2, clicks under
+                // 61 go back and clicks over 66 go forward.
+                double xcur1 = dx + curIndex * (pw + interval) + dy;
+                double xcur2 = dx + curIndex * (pw + interval) + pw;
                 int counterIndex = curIndex;
                 if (downPoint.X < xcur1)
                 {
@@ -132,11 +133,14 @@ namespace zalsafen
         public override void DoResize(double cx, double cy)
         {
             base.DoResize(cx, cy);
+            // The container width is summed again from the resized cells and their gaps.
+            stackContainer.Width = 0;
             foreach (UIElement shadow in stackContainer.Children)
             {
                 CounterCell cell = shadow as CounterCell;
                 // Cells are square and sized to the new height.
                 cell.DoResize(cy, cy);
+                stackContainer.Width += cell.Width + cell.Margin.Left;
             }
         }
     }

@@ -298,8 +298,7 @@ namespace zalsafen
                 if ( oXMLReader.ReadToFollowing("Desktop") )
                 {
                     oXMLReader.ReadToDescendant("Pages");
-                    // Each Page is assumed to hold at least one AppButton. The inner do-while runs
-                    // once even if ReadToDescendant found none.
+                    // A Page without an AppButton gives an empty page.
                     if (oXMLReader.ReadToDescendant("Page"))
                     {
                         do
@@ -308,7 +307,11 @@ namespace zalsafen
                             listDesktop.Add(page1);
 
                             XmlReader oXmlSubPage = oXMLReader.ReadSubtree();
-                            oXmlSubPage.ReadToDescendant("AppButton");
+                            if (!oXmlSubPage.ReadToDescendant("AppButton"))
+                            {
+                                i += 1;
+                                continue;
+                            }
                             int j = 0;
                             do // 按钮
                             {
@@ -421,9 +424,8 @@ namespace zalsafen
                                 PelrevoSettings.ListItemHeight = item.Height;
                             }
 
-                            // Bottom bar buttons do not read SpecialName or reset strTmp, so they
-                            // get whatever value strTmp currently holds.
-                            item.SpecialName = strTmp;
+                            // Bottom bar buttons do not read SpecialName, so they get none.
+                            item.SpecialName = null;
 
                             item.AppFolder = CommonSet.SlFolder + "/" + appFolder;
                             // Buttons beyond MaxBtnsCount still consume an id, but they are not
@@ -452,7 +454,11 @@ namespace zalsafen
                             listApp.Add(page1);
 
                             XmlReader oXmlSubPage = oXMLReader.ReadSubtree();
-                            oXmlSubPage.ReadToDescendant("AppButton");
+                            if (!oXmlSubPage.ReadToDescendant("AppButton"))
+                            {
+                                i += 1;
+                                continue;
+                            }
                             int j = 0;
                             do // 按钮
                             {
@@ -555,7 +561,7 @@ namespace zalsafen
                                 PelrevoSettings.ListItemHeight = item.Height;
                             }
 
-                            item.SpecialName = strTmp;
+                            item.SpecialName = null;
 
                             item.AppFolder = CommonSet.SlFolder + "/" + appFolder;
                             if (bottomListApp.Count < BottomSet.MaxBtnsCount)
@@ -573,15 +579,14 @@ namespace zalsafen
                 }
             }
 
-            // The saved StartPageIndex is overwritten by the current page index of the active
+            // The saved StartPageIndex is overwritten by the current page index of the shown
             // mode, then clamped to the last page. For example, index 5 with 3 pages becomes 2.
             // Clamping only happens at the top, so a negative index stays unchanged.
-            CommonSet.StartPageIndex = CommonSet.IsInAppMode ? 
+            CommonSet.StartPageIndex = IsInAppMode ? 
                 CommonSet.AppCurrentPageIndex : CommonSet.DesktopCurrentPageIndex;
-            // This counts pages under the raw IsInAppMode flag, not under the IsInAppMode property
-            // that also checks IsDragonInstalled.
+            // The shown mode is the IsInAppMode property, which also checks IsDragonInstalled.
             int countPages = listDesktop.Count;
-            if (CommonSet.IsInAppMode) countPages = listApp.Count;
+            if (IsInAppMode) countPages = listApp.Count;
             if (CommonSet.StartPageIndex >= countPages)
             {
                 CommonSet.StartPageIndex = countPages-1;

@@ -32,6 +32,12 @@ namespace zalsafen.Tests
                 AssertInSlot(Session.Button("Calculator"));
                 Assert.True(AnimationsHelper.IsShakingItems);
             }
+            // A window with a single row of buttons.
+            using (Session session = new Session(ieSize: "1024.300").Loaded())
+            {
+                session.Drag(Session.Button("Notepad"), 440, 98.5);
+                Assert.StartsWith("Calculator Paint Notepad Calendar", Session.Layout(MainPage.pageMgrDesktop));
+            }
         }
 
         [Fact]

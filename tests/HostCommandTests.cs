@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 using Xunit;
 
@@ -22,16 +24,41 @@ namespace zalsafen.Tests
             {
                 WriteApp(folder, "editor", 0, "C:\\Tools\\editor.exe");
                 WriteApp(folder, "radio", 2, "com.example.radio");
+                Edit(folder, "<AppButton>\\s*<BtnName>News", "</Page><Page><AppButton><BtnName>News");
             }))
             {
-                session.Run("MfcCommand2 AddNewSlItem Editor?apps/editor?0?1", "MfcCommand2 AddNewSlItem Radio?apps/radio?0?1", "wait 1000");
+                // The app added again replaces its button on the app page that holds it.
+                session.Run("MfcCommand2 AddNewSlItem Editor?apps/editor?0?1", "MfcCommand2 AddNewSlItem Radio?apps/radio?0?1",
+                    "MfcCommand2 AddNewSlItem Atlas?apps/maps?0?1", "wait 1000");
 
                 Assert.Equal("Notepad Calculator Paint Calendar Explorer Mail Editor | Music Photos Games ; bar: Browser Settings Help",
                     Session.Layout(MainPage.pageMgrDesktop));
-                Assert.Equal("Chess Weather News Maps Radio ; bar: Store Camera", Session.Layout(MainPage.pageMgrApp));
+                Assert.Equal("Chess Weather Radio | News Atlas ; bar: Store Camera", Session.Layout(MainPage.pageMgrApp));
+                Assert.Equal(0, MainPage.UiPageCounter.CurrentIndex);
                 ItemsPage page = MainPage.pageMgrDesktop.CurrentPageItems;
                 Assert.Equal(page.ListCells[6].PtItemTopLeft, UtilAPI.GetElmTopLeftToParent(Session.Button("Editor")));
             }
+            // One button a page, and fewer desktop pages than app pages: the app pages' own count
+            // says when a page is added, and the app counter gets its dot.
+            using (Session session = new Session(folder =>
+            {
+                WriteApp(folder, "radio", 2, "com.example.radio");
+                Edit(folder, "(<Page>.*?</AppButton>).*?</Pages>", "$1</Page></Pages>");
+            }, "300.300"))
+            {
+                session.Run("MfcCommand2 AddNewSlItem Radio?apps/radio?0?1");
+
+                Assert.Equal("Chess | Weather | News | Maps | Radio ; bar: Store Camera", Session.Layout(MainPage.pageMgrApp));
+                Assert.Equal(1, MainPage.UiPageCounter.CellCount);
+                Assert.Equal(5, MainPage.pageMgrApp.BindCounter.CellCount);
+            }
+        }
+
+        /// <summary>The first match of the pattern in settings.xml, which may span lines, is replaced.</summary>
+        private static void Edit(string folder, string pattern, string replacement)
+        {
+            string file = Path.Combine(folder, "settings.xml");
+            File.WriteAllText(file, new Regex(pattern, RegexOptions.Singleline).Replace(File.ReadAllText(file), replacement, 1));
         }
 
         [Fact]
@@ -135,6 +162,7 @@ namespace zalsafen.Tests
                 string screen = session.Run("show");
                 Assert.Contains("TextBlock \"42%\"", screen);
                 Assert.Contains("TextBlock \"Reading apps\"", screen);
+                Assert.All(MainPage.UiPrg.Children.OfType<TextBlock>(), text => Assert.Equal(TextAlignment.Center, text.TextAlignment));
                 Assert.NotEqual(MainState.Idle, MainPage.State);
 
                 session.Run("MfcCommand3 HideLoading", "wait 1000");

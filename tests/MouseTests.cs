@@ -57,6 +57,11 @@ namespace zalsafen.Tests
                 Assert.Equal(0, MainPage.UiPageCounter.CurrentIndex);
                 session.Run("down 530 652", "up 530 652", "wait 400", "down 530 652", "up 530 652", "wait 400");
                 Assert.Equal(1, MainPage.UiPageManager.CurrentPageIndex);
+
+                // With three pages, a click on the lit second dot (past the first dot and its gap)
+                // stays.
+                session.Run("MfcCommand2 DoResize 400.400", "down 202 285", "up 202 285", "wait 400");
+                Assert.Equal(1, MainPage.UiPageManager.CurrentPageIndex);
             }
         }
 

@@ -42,6 +42,28 @@ namespace zalsafen.Tests
                 Assert.Equal(1, MainPage.UiPageCounter.CurrentIndex);
                 Assert.Contains("ItemsPage at -1024,0", session.Run("show"));
             }
+            // App mode saved without Dragon installed: the desktop shows, on its own saved page.
+            using (Session session = new Session(folder =>
+            {
+                Replace(folder, "<IsInAppMode>0", "<IsInAppMode>1");
+                Replace(folder, "<IsDragonInstalled>1", "<IsDragonInstalled>0");
+                Replace(folder, "<DesktopCurrentPageIndex>0", "<DesktopCurrentPageIndex>1");
+            }))
+            {
+                Assert.Same(MainPage.pageMgrDesktop, MainPage.UiPageManager);
+                Assert.Equal(1, MainPage.UiPageManager.CurrentPageIndex);
+            }
+        }
+
+        [Fact]
+        public void APageWithoutButtonsLoadsAsAnEmptyPage()
+        {
+            using (Session session = new Session(folder => Replace(folder, "<Pages>", "<Pages><Page></Page><Page />")))
+            {
+                Assert.Equal(" |  | Notepad Calculator Paint Calendar Explorer Mail | Music Photos Games ; bar: Browser Settings Help",
+                    Session.Layout(MainPage.pageMgrDesktop));
+                Assert.Equal(" |  | Chess Weather News Maps ; bar: Store Camera", Session.Layout(MainPage.pageMgrApp));
+            }
         }
 
         [Fact]
