@@ -75,6 +75,23 @@ namespace zalsafen.Tests
         }
 
         [Fact]
+        public void AddNewItemsCheckingExistingOnesReplacesThemAndAddsTheRest()
+        {
+            using (Session session = new Session(folder =>
+            {
+                WriteApp(folder, "x", 0, "C:\\Tools\\x.exe");
+                WriteApp(folder, "y", 0, "C:\\Tools\\y.exe");
+            }))
+            {
+                MainPage.pageMgrDesktop.AddNewItems(UtilAPI.GetItemListFromCommand(
+                    "Web?apps/browser?0?1*Xeno?apps/x?0?1*Sketch?apps/paint?0?1*Yak?apps/y?0?1"), true);
+
+                Assert.Equal("Notepad Calculator Sketch Calendar Explorer Mail Xeno Yak | Music Photos Games ; bar: Web Settings Help",
+                    Session.Layout(MainPage.pageMgrDesktop));
+            }
+        }
+
+        [Fact]
         public void RemoveSlItemRemovesTheButtonOfThatPathAndAnEmptiedPage()
         {
             using (Session session = new Session())
